@@ -1,0 +1,116 @@
+using System.Collections.Generic;
+using System.Linq;
+using Android.OS;
+using Android.Runtime;
+using Java.Interop;
+using Newtonsoft.Json;
+using ShrimpleSearch.Common.Parcelables;
+using Sweater.Core.Constants;
+using static System.Linq.Expressions.Expression;
+using Object = Java.Lang.Object;
+
+namespace ShrimpleSearch.Models
+{
+    /// <summary>
+    /// Saved as JSON by the cache and passed between Android components as a Parcelable.
+    /// </summary>
+    public sealed class UserSettings : Object, IParcelable
+    {
+        /// <summary>
+        /// Android finds the creator by this static field name through reflection.
+        /// </summary>
+        [ExportField("CREATOR")]
+        public static GenericParcelableCreator<UserSettings> GetCreator()
+        {
+            return Creator;
+        }
+        private static readonly GenericParcelableCreator<UserSettings> Creator = new GenericParcelableCreator<UserSettings>(parcel => new UserSettings(parcel));
+
+        [JsonProperty]
+        public int ThemeId { get; set; }
+
+        [JsonProperty]
+        public int CacheTimespanMinutes { get; set; }
+
+        [JsonProperty]
+        public bool HideNoSeederResults { get; set; }
+
+        [JsonProperty]
+        public List<Indexer> EnabledIndexers { get; set; } = new List<Indexer>();
+
+        public UserSettings()
+        {
+            Empty();
+        }
+
+        /// <summary>
+        /// Fields must be read in exactly the order WriteToParcel writes them.
+        /// </summary>
+        private UserSettings(Parcel parcel)
+        {
+            ThemeId = parcel.ReadInt();
+            CacheTimespanMinutes = parcel.ReadInt();
+            HideNoSeederResults = parcel.ReadInt() == 1;
+            // The array length is read first so that ReadIntArray receives a buffer of the right
+            // size.
+            var intArray = new int[parcel.ReadInt()];
+            parcel.ReadIntArray(intArray);
+            // Indexer values travel as their underlying ints.
+            EnabledIndexers = intArray.Cast<Indexer>().ToList();
+        }
+        
+        public int DescribeContents()
+        {
+            return 0;
+        }
+
+        public void WriteToParcel(Parcel dest, [GeneratedEnum] ParcelableWriteFlags flags)
+        {
+            dest.WriteInt(ThemeId);
+            dest.WriteInt(CacheTimespanMinutes);
+            dest.WriteInt(HideNoSeederResults ? 1 : 0);
+            // The count is written ahead of the array because the parcel constructor sizes its
+            // buffer from it.
+            dest.WriteInt(EnabledIndexers.Count);
+            dest.WriteIntArray(EnabledIndexers.Cast<int>().ToArray());
+        }
+
+        private bool Equals(UserSettings other)
+        {
+            // Lists are compared by reference, so two copies with equal contents are not equal.
+            return ThemeId == other.ThemeId && CacheTimespanMinutes == other.CacheTimespanMinutes && HideNoSeederResults == other.HideNoSeederResults && Equals(EnabledIndexers, other.EnabledIndexers);
+        }
+
+        public override bool Equals(object obj)
+        {
+            if (ReferenceEquals(this, obj))
+            {
+                return true;
+            }
+
+            UserSettings userSettings;
+            
+            if ((userSettings = obj as UserSettings) != null)
+            {
+                return Equals(userSettings);
+            }
+
+            return false;
+        }
+
+        public override int GetHashCode()
+        {
+            unchecked
+            {
+                // The base hash is per Java object, so two equal instances can still hash
+                // differently.
+                var hashCode = base.GetHashCode();
+                hashCode = (hashCode * 397) ^ ThemeId;
+                hashCode = (hashCode * 397) ^ CacheTimespanMinutes;
+                hashCode = (hashCode * 397) ^ HideNoSeederResults.GetHashCode();
+                hashCode = (hashCode * 397) ^ (EnabledIndexers != null ? EnabledIndexers.GetHashCode() : 0);
+                return hashCode;
+            }
+        }
+    }
+}
