@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using ShrimpleSearch.Caches;
 using ShrimpleSearch.Caches.Contracts;
 using ShrimpleSearch.Common.Constants;
-using ShrimpleSearch.Indexers;
 using ShrimpleSearch.Repositories;
 using ShrimpleSearch.Repositories.Contracts;
 using Sweater.Core.Attributes;

@@ -64,7 +64,7 @@ namespace ShrimpleSearch.Search.Activities
         private SearchActivityStateParcelable _stateParcelable = new SearchActivityStateParcelable
         {
             SortField = SortField.Seeders,
-            SortOrder = SortOrder.Desc,
+            SortOrder = SortOrder.Descending,
             Query = null
         };
 
@@ -359,16 +359,16 @@ namespace ShrimpleSearch.Search.Activities
         {
             switch (item.ItemId)
             {
-                case Resource.Id.sortBySeedersDesc:
-                case Resource.Id.sortBySeedersAsc:
-                case Resource.Id.sortByTitleAsc:
-                case Resource.Id.sortByTitleDesc:
-                case Resource.Id.sortByCreatedAtAsc:
-                case Resource.Id.sortByCreatedAtDesc:
-                case Resource.Id.sortByLeechersAsc:
-                case Resource.Id.sortByLeechersDesc:
-                case Resource.Id.sortBySizeAsc:
-                case Resource.Id.sortBySizeDesc:
+                case Resource.Id.menu_sort_search_results_seeders_desc:
+                case Resource.Id.menu_sort_search_results_seeders_asc:
+                case Resource.Id.menu_sort_search_results_title_asc:
+                case Resource.Id.menu_sort_search_results_title_desc:
+                case Resource.Id.menu_sort_search_results_indexer_asc:
+                case Resource.Id.menu_sort_search_results_indexer_desc:
+                case Resource.Id.menu_sort_search_results_leechers_asc:
+                case Resource.Id.menu_sort_search_results_leechers_desc:
+                case Resource.Id.menu_sort_search_results_size_asc:
+                case Resource.Id.menu_sort_search_results_size_desc:
                     _viewModel.LogMenuSortTapEvent();
                     // Returns at once. The new sort is stored and the search rerun in the
                     // background.
@@ -471,19 +471,12 @@ namespace ShrimpleSearch.Search.Activities
 
             Task.Run(async () =>
             {
-                // History is cleared before the theme check, so the cleared history is already in
-                // place when the activity recreates.
-                if (resultUserSettings?.SearchHistoryShouldBeCleared ?? false)
-                {
-                    await _viewModel.ClearQueryCache();
-                }
-
-                if (await _viewModel.ThemeChanged())
+                if (await _viewModel.UpdateUserSettings(resultUserSettings))
                 {
                     // The flag is set before Recreate so it is saved and then read back in
                     // OnRestoreInstanceState.
                     _stateParcelable.ThemeWasChanged = true;
-                    Recreate();
+                    RunOnUiThread(Recreate);
                 }
             });
         }
@@ -508,7 +501,7 @@ namespace ShrimpleSearch.Search.Activities
         private async Task Query(
             string query, 
             SortField sortField = SortField.Seeders,
-            SortOrder sortOrder = SortOrder.Desc,
+            SortOrder sortOrder = SortOrder.Descending,
             bool clearCache = false)
         {
             // A blank query reuses the last one and writes it back into the field, so

@@ -22,6 +22,14 @@ namespace ShrimpleSearch.Search.Adapters
         private readonly Func<T, int>            _selectorCount;
         private readonly FuzzyLevenshteinDistanceTextFilter<T> _filter;
 
+        public AutoCompleteTitleWithCountAdapter(IList<T> items, Func<T, string> selectorTitle, Func<T, int> selectorCount)
+        {
+            _items = items;
+            _selectorTitle = selectorTitle;
+            _selectorCount = selectorCount;
+            _filter = new FuzzyLevenshteinDistanceTextFilter<T>(items, selectorTitle, NotifyDataSetInvalidated, OnFilter);
+        }
+
         public override int Count => _items.Count;
 
         public override T this[int position] => _items[position];

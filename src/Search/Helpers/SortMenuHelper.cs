@@ -1,6 +1,5 @@
 using System;
 using Android.Views;
-using ShrimpleSearch.Common.WidgetLayouts;
 using Sweater.Core.Constants;
 
 namespace ShrimpleSearch.Search.Helpers

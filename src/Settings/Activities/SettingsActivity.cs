@@ -76,7 +76,7 @@ namespace ShrimpleSearch.Settings.Activities
             BindViewComponents();
             ConfigureRecyclerView();
             SubscribeToViewComponents();
-            this.ConfigureSupportActionBar(_toolbar, Resource.Mipmap.ic_launcher_foreground, color: this.GetGraphicsColorFromAttribute(Resource.Attribute.colorPrimaryVariant), backNavigationEnabled: true);
+            this.ConfigureSupportActionBar(_toolbar, Resource.Mipmap.ic_launcher_foreground, homeAsUpIndicatorResourceTint: this.GetGraphicsColorFromAttribute(Resource.Attribute.colorPrimaryVariant), homeAsUpEnabled: true, showHomeEnabled: true);
         }
 
         /// <summary>

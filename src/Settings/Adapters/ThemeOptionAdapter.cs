@@ -30,7 +30,7 @@ namespace ShrimpleSearch.Settings.Adapters
             }
         }
 
-        public void Configure(IList<ThemeOption> items, int? selectedThemeResourceId)
+        public void Configure(IList<ThemeOption> items, int? selectedThemeResourceId = null)
         {
             _items = items;
 

@@ -1,7 +1,6 @@
 using Android.Content;
 using Android.Util;
 using Android.Widget;
-using ShrimpleSearch.Common.Resources;
 using Sweater.Core.Constants;
 using System;
 using System.Collections.Generic;
@@ -65,7 +64,7 @@ namespace ShrimpleSearch.Settings.Components
             _labelToggleRarbg.Configure(enabledIndexers.Contains(Indexer.Rarbg));
             _labelToggleLeetx.Configure(enabledIndexers.Contains(Indexer.LeetX));
             _labelToggleZooqle.Configure(enabledIndexers.Contains(Indexer.Zooqle));
-            _labelToggleNyaa.Configure(enabledIndexers.Contains(Indexer.Nyaasi));
+            _labelToggleNyaa.Configure(enabledIndexers.Contains(Indexer.Nyaa));
             _labelToggleLimeTorrents.Configure(enabledIndexers.Contains(Indexer.LimeTorrents));
         }
 
@@ -82,7 +81,7 @@ namespace ShrimpleSearch.Settings.Components
             if (_labelToggleRarbg.IsChecked) indexers.Add(Indexer.Rarbg);
             if (_labelToggleLeetx.IsChecked) indexers.Add(Indexer.LeetX);
             if (_labelToggleZooqle.IsChecked) indexers.Add(Indexer.Zooqle);
-            if (_labelToggleNyaa.IsChecked) indexers.Add(Indexer.Nyaasi);
+            if (_labelToggleNyaa.IsChecked) indexers.Add(Indexer.Nyaa);
             if (_labelToggleLimeTorrents.IsChecked) indexers.Add(Indexer.LimeTorrents);
 
             return indexers;

@@ -3,7 +3,6 @@ using Android.Util;
 using Android.Widget;
 using Android.Support.V7.Widget;
 using System;
-using ShrimpleSearch.Common.Resources;
 
 namespace ShrimpleSearch.Settings.Components
 {

@@ -1,7 +1,6 @@
 using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
-using ShrimpleSearch.Core;
 
 namespace ShrimpleSearch.Search.Adapters.ViewHolders
 {

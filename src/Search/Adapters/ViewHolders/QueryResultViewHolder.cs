@@ -3,7 +3,6 @@ using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
 using ShrimpleSearch.Common.Extensions;
-using ShrimpleSearch.Core;
 using Sweater.Core.Models;
 using Sweater.Core.Extensions;
 
