@@ -173,7 +173,7 @@ namespace Android.Views
 
         internal virtual void RequestFocus()
         {
-            foreach (var view in Device.FocusableViews(this))
+            foreach (var view in Device.FocusableViews(this).Where(v => v != this))
             {
                 view.ClearFocus();
             }

@@ -33,6 +33,7 @@ namespace Android.Host
         private static BlockingCollection<Action> _queue;
         private static Thread _uiThread;
         private static int _busy;
+        private static int _baselineWorkers;
 
         /// <summary>
         /// The application, once Start has created it.
@@ -59,6 +60,7 @@ namespace Android.Host
         public static void Start(Application application)
         {
             Stop();
+            _baselineWorkers = Enumerable.Range(0, 5).Min(i => BusyWorkers() + (i > 0 ? Sleep(5) : 0));
             lock (Stack)
             {
                 Stack.Clear();
@@ -160,27 +162,37 @@ namespace Android.Host
         {
             var clock = Stopwatch.StartNew();
             var quietSince = 0L;
-            var lastCompleted = -1L;
             while (clock.ElapsedMilliseconds < 30000)
             {
-                ThreadPool.GetMaxThreads(out var maxWorkers, out _);
-                ThreadPool.GetAvailableThreads(out var freeWorkers, out _);
-                var busyWorkers = maxWorkers - freeWorkers - (Thread.CurrentThread.IsThreadPoolThread ? 1 : 0);
-                var completed = ThreadPool.CompletedWorkItemCount;
                 var idle = (_queue?.Count ?? 0) == 0 && _busy == 0 && ThreadPool.PendingWorkItemCount == 0
-                           && (busyWorkers <= 0 || clock.ElapsedMilliseconds > 3000) && completed == lastCompleted;
-                lastCompleted = completed;
+                           && (BusyWorkers() <= _baselineWorkers || clock.ElapsedMilliseconds > 5000);
                 if (!idle)
                 {
                     quietSince = clock.ElapsedMilliseconds;
                 }
-                else if (clock.ElapsedMilliseconds - quietSince >= 150)
+                else if (clock.ElapsedMilliseconds - quietSince >= 100)
                 {
                     return;
                 }
 
-                Thread.Sleep(10);
+                Thread.Sleep(5);
             }
+        }
+
+        private static int Sleep(int milliseconds)
+        {
+            Thread.Sleep(milliseconds);
+            return 0;
+        }
+
+        /// <summary>
+        /// Pool threads at work other than the calling one.
+        /// </summary>
+        private static int BusyWorkers()
+        {
+            ThreadPool.GetMaxThreads(out var maxWorkers, out _);
+            ThreadPool.GetAvailableThreads(out var freeWorkers, out _);
+            return maxWorkers - freeWorkers - (Thread.CurrentThread.IsThreadPoolThread ? 1 : 0);
         }
 
         private static void Notice(string text)
@@ -386,11 +398,17 @@ namespace Android.Host
 
             var argument = words.Length > 1 ? words[1] : null;
             var rest = words.Length > 2 ? words[2] : null;
-            int.TryParse(rest, out var index);
+            var index = 1;
+            if (verb == "tap" || verb == "toggle")
+            {
+                int.TryParse(rest, out index);
+            }
+
             View view = null;
             if (new[] { "type", "key", "tap", "touch", "refresh", "toggle" }.Contains(verb))
             {
-                view = VisibleDescendants(top.Content).Where(v => IdName(v) == argument).Skip(Math.Max(index, 1) - 1).FirstOrDefault();
+                var matches = VisibleDescendants(top.Content).Where(v => IdName(v) == argument).ToList();
+                view = matches.FirstOrDefault() is RecyclerView ? matches[0] : matches.Skip(Math.Max(index, 1) - 1).FirstOrDefault();
                 if (view == null)
                 {
                     return $"error: no view {argument} on the screen";
