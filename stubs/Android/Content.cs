@@ -97,7 +97,7 @@ namespace Android.Content
     {
         public const string ActionView = "android.intent.action.VIEW";
 
-        private readonly Dictionary<string, IParcelable> _extras = new Dictionary<string, IParcelable>();
+        private readonly Dictionary<string, Parcel> _extras = new Dictionary<string, Parcel>();
 
         public Intent()
         {
@@ -130,12 +130,12 @@ namespace Android.Content
 
         public Intent PutExtra(string name, IParcelable value)
         {
-            _extras[name] = Parcel.RoundTrip(value);
+            _extras[name] = Parcel.Marshal(value);
             return this;
         }
 
         public IParcelable GetParcelableExtra(string name) =>
-            _extras.TryGetValue(name, out var value) ? Parcel.RoundTrip(value) : null;
+            _extras.TryGetValue(name, out var value) ? value?.Unmarshal() : null;
 
         public override string ToString() => $"Intent {{ act={Action} dat={Data} cmp={Component?.Name} }}";
     }

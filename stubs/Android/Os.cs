@@ -78,28 +78,39 @@ namespace Android.OS
             }
         }
 
+        private Type _parcelableType;
+
         /// <summary>
-        /// Writes the parcelable, then builds a new instance from it through the type's CREATOR.
+        /// Writes a parcelable into a new parcel, as across processes.
         /// </summary>
-        internal static IParcelable RoundTrip(IParcelable parcelable)
+        internal static Parcel Marshal(IParcelable parcelable)
         {
             if (parcelable == null)
             {
                 return null;
             }
 
-            var parcel = new Parcel();
+            var parcel = new Parcel { _parcelableType = parcelable.GetType() };
             parcelable.WriteToParcel(parcel, ParcelableWriteFlags.None);
-            var creatorMethod = parcelable.GetType()
+            return parcel;
+        }
+
+        /// <summary>
+        /// Builds a new instance from the parcel through the type's CREATOR.
+        /// </summary>
+        internal IParcelable Unmarshal()
+        {
+            var creatorMethod = _parcelableType
                 .GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static)
                 .FirstOrDefault(m => m.GetCustomAttribute<ExportFieldAttribute>()?.Name == "CREATOR");
             if (creatorMethod == null)
             {
-                throw new Throwable($"Parcelable protocol requires a CREATOR on {parcelable.GetType().FullName}");
+                throw new Throwable($"Parcelable protocol requires a CREATOR on {_parcelableType.FullName}");
             }
 
+            _position = 0;
             var creator = (IParcelableCreator) creatorMethod.Invoke(null, null);
-            return (IParcelable) creator.CreateFromParcel(parcel);
+            return (IParcelable) creator.CreateFromParcel(this);
         }
     }
 
@@ -115,10 +126,10 @@ namespace Android.OS
 
         public string GetString(string key) => Values.TryGetValue(key, out var value) ? value as string : null;
 
-        public void PutParcelable(string key, IParcelable value) => Values[key] = Parcel.RoundTrip(value);
+        public void PutParcelable(string key, IParcelable value) => Values[key] = Parcel.Marshal(value);
 
         public IParcelable GetParcelable(string key) =>
-            Values.TryGetValue(key, out var value) ? Parcel.RoundTrip(value as IParcelable) : null;
+            Values.TryGetValue(key, out var value) ? (value as Parcel)?.Unmarshal() : null;
 
         public override string ToString() =>
             "{" + string.Join(", ", Values.Select(v => $"{v.Key}={v.Value}")) + "}";

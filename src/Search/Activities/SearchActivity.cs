@@ -207,6 +207,7 @@ namespace ShrimpleSearch.Search.Activities
                 // state is how the new instance knows to confirm the save.
                 if (_stateParcelable.ThemeWasChanged)
                 {
+                    _stateParcelable.ThemeWasChanged = false;
                     ShowSettingsSavedSnack();
                 }
 

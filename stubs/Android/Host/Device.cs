@@ -612,8 +612,13 @@ namespace Android.Host
             }
         }
 
+        /// <summary>
+        /// The texts of a view's leaves; a FrameLayout shows only its top child, which covers the rest.
+        /// </summary>
         private static string Flatten(View view) =>
-            string.Join(" | ", VisibleDescendants(view).Where(v => !(v is ViewGroup) || v is AdView).Select(Describe).Where(d => d != null));
+            view is FrameLayout frame && frame.ChildCount > 0
+                ? Flatten(frame.GetChildAt(frame.ChildCount - 1))
+                : string.Join(" | ", VisibleDescendants(view).Where(v => !(v is ViewGroup) || v is AdView).Select(Describe).Where(d => d != null));
 
         private static string Describe(View view)
         {
