@@ -427,7 +427,7 @@ namespace Android.Host
                     return null;
                 case "key":
                     return ((TextView) view).OnEditorAction(
-                        argument == null || rest != "enter" ? ImeAction.Search : ImeAction.ImeNull,
+                        rest == "enter" ? ImeAction.ImeNull : ImeAction.Search,
                         rest == "enter" ? new KeyEvent(KeyEventActions.Down, Keycode.Enter) : null)
                         ? null : "error: the key was not handled";
                 case "tap":
