@@ -164,8 +164,6 @@ namespace Android.Content
 
         internal string Label { get; }
 
-        public Item GetItemAt(int index) => index == 0 ? _item : throw new IndexOutOfRangeException();
-
         public override string ToString() => _item?.Text;
 
         public class Item : Java.Lang.Object

@@ -120,11 +120,7 @@ namespace Android.OS
 
         public void PutInt(string key, int value) => Values[key] = value;
 
-        public int GetInt(string key) => Values.TryGetValue(key, out var value) ? (int) value : 0;
-
         public void PutString(string key, string value) => Values[key] = value;
-
-        public string GetString(string key) => Values.TryGetValue(key, out var value) ? value as string : null;
 
         public void PutParcelable(string key, IParcelable value) => Values[key] = Parcel.Marshal(value);
 

@@ -205,8 +205,6 @@ namespace Android.Support.V7.Widget
 
         public void AddItemDecoration(ItemDecoration decor) => _decorations.Add(decor);
 
-        public Adapter GetAdapter() => _adapter;
-
         public void SetAdapter(Adapter adapter)
         {
             _adapter?.Observers.Remove(this);

@@ -366,8 +366,6 @@ namespace Android.Widget
 
         protected abstract void PublishResults(ICharSequence constraint, FilterResults results);
 
-        public void InvokeFilter(ICharSequence constraint) => InvokeFilter(constraint, null);
-
         /// <summary>
         /// Filters on a worker thread, then publishes on the UI thread; only the latest request is
         /// published.
