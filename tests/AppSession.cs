@@ -47,14 +47,19 @@ namespace ShrimpleSearch.Tests
             Run($"type autoCompleteTextViewSearch {query}", "key autoCompleteTextViewSearch search");
 
         /// <summary>
-        /// How many times the log says an indexer was asked, since the last call.
+        /// The log lines written since the last call.
         /// </summary>
-        public int IndexerRequests(string indexer = "")
+        public string TakeLog()
         {
             var text = _log.ToString();
             _log.GetStringBuilder().Clear();
-            return Regex.Matches(text, "Querying indexer " + indexer).Count;
+            return text;
         }
+
+        /// <summary>
+        /// How many times the log says an indexer was asked, since the last log was taken.
+        /// </summary>
+        public int IndexerRequests(string indexer = "") => Regex.Matches(TakeLog(), "Querying indexer " + indexer).Count;
 
         public void Dispose()
         {

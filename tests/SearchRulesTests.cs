@@ -224,8 +224,31 @@ namespace ShrimpleSearch.Tests
                 view.Spacing = 0;
                 Assert.Equal("OPEN", view.TextFormatted.ToString());
                 Assert.Equal("OPEN", view.Text);
+
+                view.Spacing = 4;
+                view.Text = "ab\ncd";
+                Assert.Equal(new[] { 1, 3, 6 }, ScaledIndexes(view.TextFormatted));
             }
         }
+
+        [Fact]
+        public void LetterSpacingButton_ScalesOnlySpacersAcrossLinesAndTakesNoText()
+        {
+            using (new AppSession())
+            {
+                var button = new LetterSpacingButton(Android.App.Application.Context) { Spacing = 4 };
+
+                button.Text = "ab\ncd";
+                Assert.Equal("a\u00A0b\u00A0\nc\u00A0d", button.TextFormatted.ToString());
+                Assert.Equal(new[] { 1, 3, 6 }, ScaledIndexes(button.TextFormatted));
+
+                button.Text = null;
+                Assert.Equal(string.Empty, button.Text);
+            }
+        }
+
+        private static IEnumerable<int> ScaledIndexes(Java.Lang.ICharSequence text) =>
+            ((Android.Text.SpannableString) text).Spans.Select(span => span.Item2);
 
         [Theory]
         [InlineData(false, "remove_ads", false)]  // not connected

@@ -40,6 +40,10 @@ namespace ShrimpleSearch.Tests
                 Assert.Contains("menu_settings: Settings", screen);
                 Assert.Contains("frameLayoutBannerContainer: banner: ad", screen);
                 Assert.Contains("fabPurchase: (button)", screen);
+
+                app.Run("menu menu_settings", "back", "menu menu_settings", "back");
+                Assert.Equal(1, Android.Host.Device.Top.FindViewById<Android.Widget.FrameLayout>(
+                    Resource.Id.frameLayoutBannerContainer).ChildCount);
             }
         }
 
@@ -48,7 +52,12 @@ namespace ShrimpleSearch.Tests
         {
             using (var app = new AppSession())
             {
-                var screen = app.Search("ubuntu");
+                // A keyboard action other than search, with no key event, is left to the system.
+                var screen = app.Run($"type {Field} ubuntu", $"key {Field} done");
+                Assert.Contains("error: the key was not handled", screen);
+                Assert.Equal(0, app.IndexerRequests());
+
+                screen = app.Search("ubuntu");
 
                 Assert.Equal(4, app.IndexerRequests());
                 Assert.Contains("1. tv_result_count: 6 search results", screen);

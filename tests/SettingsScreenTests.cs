@@ -48,7 +48,9 @@ namespace ShrimpleSearch.Tests
             {
                 app.Run(OpenSettings, "toggle settings_label_toggle_rarbg_indexer",
                     "toggle settings_label_toggle_thepiratebay_indexer", "toggle toggleNoSeeders", "up");
-                app.IndexerRequests();
+                Assert.Contains("Logging event: SETTINGS_SAVED", app.TakeLog());
+                app.Run(OpenSettings, "up");
+                Assert.DoesNotContain("SETTINGS_SAVED", app.TakeLog());
 
                 var screen = app.Search("debian");
 
@@ -98,9 +100,12 @@ namespace ShrimpleSearch.Tests
             {
                 app.Search("debian");
 
-                var screen = app.Run(OpenSettings, "tap buttonClearCache");
+                app.Run(OpenSettings);
+                app.TakeLog();
+                var screen = app.Run("tap buttonClearCache");
                 Assert.Contains("textViewCachedQueriesCount: 0", screen);
                 Assert.Contains("snackbar: Search history cleared", screen);
+                Assert.Matches(@"Logging event: CACHE_CLEARED \{CACHE_COUNT=1\}", app.TakeLog());
 
                 screen = app.Run("back", "touch autoCompleteTextViewSearch 1070", "touch autoCompleteTextViewSearch 10");
                 Assert.DoesNotContain("auto_complete_title_with_count_title", screen);

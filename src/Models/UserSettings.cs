@@ -77,8 +77,8 @@ namespace ShrimpleSearch.Models
 
         private bool Equals(UserSettings other)
         {
-            // Lists are compared by reference, so two copies with equal contents are not equal.
-            return ThemeId == other.ThemeId && CacheTimespanMinutes == other.CacheTimespanMinutes && HideNoSeederResults == other.HideNoSeederResults && Equals(EnabledIndexers, other.EnabledIndexers);
+            // Lists are compared by contents, in order.
+            return ThemeId == other.ThemeId && CacheTimespanMinutes == other.CacheTimespanMinutes && HideNoSeederResults == other.HideNoSeederResults && (Equals(EnabledIndexers, other.EnabledIndexers) || EnabledIndexers != null && other.EnabledIndexers != null && EnabledIndexers.SequenceEqual(other.EnabledIndexers));
         }
 
         public override bool Equals(object obj)
@@ -102,13 +102,12 @@ namespace ShrimpleSearch.Models
         {
             unchecked
             {
-                // The base hash is per Java object, so two equal instances can still hash
-                // differently.
-                var hashCode = base.GetHashCode();
+                // Built from the values alone, so equal instances hash alike.
+                var hashCode = 0;
                 hashCode = (hashCode * 397) ^ ThemeId;
                 hashCode = (hashCode * 397) ^ CacheTimespanMinutes;
                 hashCode = (hashCode * 397) ^ HideNoSeederResults.GetHashCode();
-                hashCode = (hashCode * 397) ^ (EnabledIndexers != null ? EnabledIndexers.GetHashCode() : 0);
+                hashCode = (hashCode * 397) ^ (EnabledIndexers != null ? EnabledIndexers.Aggregate(0, (hash, indexer) => (hash * 397) ^ (int) indexer) : 0);
                 return hashCode;
             }
         }

@@ -31,7 +31,8 @@ namespace ShrimpleSearch.Services
             SETTINGS_SAVED,
             SETTINGS_REMOVE_ADS_BUTTON_TAPPED,
             SEARCH_REMOVE_ADS_BUTTON_TAPPED,
-            MENU_SORT_TAPPED
+            MENU_SORT_TAPPED,
+            CACHE_CLEARED
         }
 
         /// <summary>
@@ -85,7 +86,7 @@ namespace ShrimpleSearch.Services
         {
             var bundle = new Bundle();
             bundle.PutInt("CACHE_COUNT", cacheCount);
-            LogEvent(AnalyticEvents.MENU_SETTINGS_TAPPED, bundle);
+            LogEvent(AnalyticEvents.CACHE_CLEARED, bundle);
         }
 
         public void LogSettingsResetEvent()

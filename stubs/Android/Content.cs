@@ -152,6 +152,11 @@ namespace Android.Content
         public ClipData PrimaryClip { get; set; }
     }
 
+    public class ClipDescription : Java.Lang.Object
+    {
+        public const string MimetypeTextPlain = "text/plain";
+    }
+
     public class ClipData : Java.Lang.Object
     {
         private readonly Item _item;

@@ -29,9 +29,11 @@ namespace Android.Support.V4.Content.Res
     public static class ResourcesCompat
     {
         /// <summary>
-        /// The app ships no font resources, so every lookup gives the default typeface (null).
+        /// The app ships no font resources, so every lookup fails as Android's does for an id that
+        /// names no font.
         /// </summary>
-        public static Typeface GetFont(Context context, int id) => null;
+        public static Typeface GetFont(Context context, int id) =>
+            throw new Resources.NotFoundException($"Font resource ID #0x{id:x}");
     }
 }
 

@@ -31,7 +31,7 @@ namespace ShrimpleSearch.Common.Components
         }
 
         /// <summary>
-        /// The TypedArray is never recycled here or in Init.
+        /// Init recycles the TypedArray once the children are built from it.
         /// </summary>
         private static TypedArray ReadStyleAttributes(Context context, IAttributeSet attributeSet)
         {
@@ -221,6 +221,7 @@ namespace ShrimpleSearch.Common.Components
             var image = CreateImageView(context, styleAttributes, attrs);
             var primaryTextView = CreatePrimaryCaptionTextView(context, styleAttributes);
             var secondaryTextView = CreateSecondaryCaptionTextView(context, styleAttributes);
+            styleAttributes.Recycle();
 
             Orientation = Orientation.Vertical;
             AddView(image);

@@ -84,8 +84,8 @@ namespace ShrimpleSearch.Common.Components
 
         public override void SetText(ICharSequence text, BufferType type)
         {
-            // Keeps the unspaced copy before the spacers go in; a null text throws here.
-            _nonSpacedCharSequence = new String(text.ToString());
+            // Keeps the unspaced copy before the spacers go in; a null text is kept as empty.
+            _nonSpacedCharSequence = new String(text?.ToString() ?? string.Empty);
             ApplySpacing(_nonSpacedCharSequence, _spacing);
         }
 
@@ -95,6 +95,7 @@ namespace ShrimpleSearch.Common.Components
                 Resource.Styleable.LetterSpacingTextView, 0, 0);
 
             _spacing = styleAttributes.GetFloat(Resource.Styleable.LetterSpacingTextView_lst_letterSpacing, 0);
+            styleAttributes.Recycle();
         }
 
         private static bool ShouldApplySpacing(IEnumerable text, float spacing)
@@ -112,10 +113,15 @@ namespace ShrimpleSearch.Common.Components
                 return result;
             }
 
-            // After insertion the spacers sit at odd indexes: "abc" becomes "a_b_c" with spacers
-            // at 1 and 3.
-            for (var i = 1; i < spacerText.Length; i += 2)
+            // Each spacer character is scaled where it sits: "abc" becomes "a_b_c" with spacers at
+            // 1 and 3, and a line break shifts the ones after it.
+            for (var i = 1; i < spacerText.Length; i++)
             {
+                if (spacerText[i] != ScalableCharacter)
+                {
+                    continue;
+                }
+
                 // Width scale is (spacing + 1) / 10, so spacing 0 gives 0.1 and spacing 9 gives
                 // 1.0, a full space.
                 result.SetSpan(new ScaleXSpan((spacing + 1) / 10), i, i + 1, SpanTypes.ExclusiveExclusive);

@@ -91,6 +91,7 @@ namespace ShrimpleSearch.Common.Components
                 Resource.Styleable.LetterSpacingTextView, 0, 0);
 
             _spacing = styleAttributes.GetFloat(Resource.Styleable.LetterSpacingTextView_lst_letterSpacing, 0);
+            styleAttributes.Recycle();
         }
 
         private static SpannableString ScaleSpacerCharactersInString(string spacerText, float spacing)
@@ -102,8 +103,13 @@ namespace ShrimpleSearch.Common.Components
                 return result;
             }
 
-            for (var i = 1; i < spacerText.Length; i += 2)
+            for (var i = 1; i < spacerText.Length; i++)
             {
+                if (spacerText[i] != ScalableCharacter)
+                {
+                    continue;
+                }
+
                 // Same scale: (spacing + 1) / 10, for example spacing 4 gives 0.5 of a normal
                 // space width.
                 result.SetSpan(new ScaleXSpan((spacing + 1) / 10), i, i + 1, SpanTypes.ExclusiveExclusive);

@@ -18,8 +18,8 @@ namespace ShrimpleSearch.Common.Extensions
         {
             // The system service is cast with "as", and the result is used without a null check.
             var clipboardManager = context.GetSystemService(Context.ClipboardService) as ClipboardManager;
-            // An empty MIME type array is passed, so the clip carries only the plain text item.
-            clipboardManager.PrimaryClip = new ClipData((ICharSequence) new String(label), new string[]{},
+            // The clip declares plain text, so paste targets that check for it can take the item.
+            clipboardManager.PrimaryClip = new ClipData((ICharSequence) new String(label), new string[]{ClipDescription.MimetypeTextPlain},
                 new ClipData.Item(text));
         }
 
@@ -77,12 +77,12 @@ namespace ShrimpleSearch.Common.Extensions
         }
 
         /// <summary>
-        /// A missing font attribute gives -1, which is passed straight to GetFont.
+        /// A missing font attribute gives -1 and no typeface (null), so the default font is used.
         /// </summary>
         public static Typeface CompatGetTypeface(this Context context, TypedArray styleAttributes, int fontResourceId)
         {
             var fontId = styleAttributes.GetResourceId(fontResourceId, -1);
-            return ResourcesCompat.GetFont(context, fontId);
+            return fontId == -1 ? null : ResourcesCompat.GetFont(context, fontId);
         }
     }
 }

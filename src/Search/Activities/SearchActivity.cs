@@ -324,7 +324,7 @@ namespace ShrimpleSearch.Search.Activities
             // Only the keyboard's search action or Enter starts a search. Any other action goes
             // back to the system.
             if (e.ActionId != Android.Views.InputMethods.ImeAction.Search &&
-                e.Event.KeyCode != Keycode.Enter)
+                e.Event?.KeyCode != Keycode.Enter)
             {
                 e.Handled = false;
 
@@ -657,6 +657,7 @@ namespace ShrimpleSearch.Search.Activities
             {
                 _fabPurchase.Visibility = ViewStates.Visible;
                 bannerAdView.LoadAd(_viewModel.GetAdRequest());
+                _frameLayoutBannerContainer.RemoveAllViews();
                 _frameLayoutBannerContainer.AddView(bannerAdView);
             });
         }

@@ -183,7 +183,7 @@ namespace ShrimpleSearch.Settings.Activities
         }
 
         /// <summary>
-        /// Each call adds a new banner view to the container.
+        /// Each call replaces the banner view in the container with a new one.
         /// </summary>
         private void EnableAds()
         {
@@ -198,6 +198,7 @@ namespace ShrimpleSearch.Settings.Activities
             RunOnUiThread(() =>
             {
                 adView.LoadAd(_viewModel.GetAdRequest());
+                _frameLayoutBannerContainer.RemoveAllViews();
                 _frameLayoutBannerContainer.AddView(adView);
             });
         }

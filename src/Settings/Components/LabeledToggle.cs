@@ -23,7 +23,11 @@ namespace ShrimpleSearch.Settings.Components
 
 
         protected LabeledToggle(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        public LabeledToggle(Context context) : base(context) => Inflate(context);
+        /// <summary>
+        /// Built in code, no inflater calls OnFinishInflate, so it is called here once the children
+        /// are added.
+        /// </summary>
+        public LabeledToggle(Context context) : base(context) { Inflate(context); OnFinishInflate(); }
         /// <summary>
         /// Attributes are read before inflating so that _title is already set when OnFinishInflate
         /// applies it.
@@ -37,11 +41,11 @@ namespace ShrimpleSearch.Settings.Components
 
         private void ReadStyleAttributes(Context context, IAttributeSet attributeSet)
         {
-            // The TypedArray is never recycled here.
             var styleAttributes = context.ObtainStyledAttributes(attributeSet, Resource.Styleable.LabeledToggle, 0, 0);
 
             // Stays null when the attribute is missing, which leaves the title text empty.
             _title = styleAttributes.GetString(Resource.Styleable.LabeledToggle_title);
+            styleAttributes.Recycle();
         }
 
         protected override void OnFinishInflate()

@@ -427,7 +427,7 @@ namespace Android.Host
                     return null;
                 case "key":
                     return ((TextView) view).OnEditorAction(
-                        rest == "enter" ? ImeAction.ImeNull : ImeAction.Search,
+                        rest == "enter" ? ImeAction.ImeNull : rest == "done" ? ImeAction.Done : ImeAction.Search,
                         rest == "enter" ? new KeyEvent(KeyEventActions.Down, Keycode.Enter) : null)
                         ? null : "error: the key was not handled";
                 case "tap":
