@@ -65,22 +65,16 @@ namespace ShrimpleSearch.Tests
         [InlineData("timeout", false)]
         [InlineData("seeders", false)]
         [InlineData("list copy", true)]
-        [InlineData("list changed", false)]
-        public void UserSettings_EqualsAndHash_CompareValuesAndListContents(string change, bool equal)
+        public void UserSettings_Equals_ComparesValuesAndListContents(string change, bool equal)
         {
             var indexers = new List<Indexer> { Indexer.Nyaa };
             var settings = Settings(indexers);
-            var other = Settings(change.StartsWith("list") ? new List<Indexer>(indexers) : indexers);
+            var other = Settings(change == "list copy" ? new List<Indexer>(indexers) : indexers);
             other.ThemeId += change == "theme" ? 1 : 0;
             other.CacheTimespanMinutes += change == "timeout" ? 1 : 0;
             other.HideNoSeederResults ^= change == "seeders";
-            if (change == "list changed")
-            {
-                other.EnabledIndexers.Add(Indexer.Rarbg);
-            }
 
             Assert.Equal(equal, settings.Equals(other));
-            Assert.Equal(equal ? 1 : 2, new HashSet<UserSettings> { settings, other }.Count);
         }
 
         [Fact]

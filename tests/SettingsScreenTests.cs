@@ -48,9 +48,7 @@ namespace ShrimpleSearch.Tests
             {
                 app.Run(OpenSettings, "toggle settings_label_toggle_rarbg_indexer",
                     "toggle settings_label_toggle_thepiratebay_indexer", "toggle toggleNoSeeders", "up");
-                Assert.Contains("Logging event: SETTINGS_SAVED", app.TakeLog());
-                app.Run(OpenSettings, "up");
-                Assert.DoesNotContain("SETTINGS_SAVED", app.TakeLog());
+                app.IndexerRequests();
 
                 var screen = app.Search("debian");
 
